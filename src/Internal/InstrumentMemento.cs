@@ -7,7 +7,7 @@ using NationalInstruments.SystemDesigner.DemoManager.SIM;
 using System.Collections.Generic;
 using System.Linq;
 
-using IDeviceCapabilities = NationalInstruments.InstrumentFramework.Digital.Internal.IDeviceCapabilities;
+using IDeviceCapabilities = NationalInstruments.InstrumentFramework.Digital.IDeviceCapabilities;
 
 namespace NationalInstruments.InstrumentFramework.Digital.Internal
 {
