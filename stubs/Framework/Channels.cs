@@ -228,7 +228,7 @@ namespace NationalInstruments.InstrumentFramework
 
         void IDeviceDiscoveryObserver.OnDevicesChanged(IDeviceManager deviceManager)
         {
-            UpdateDevicePresence(deviceManager.GetDeviceInformationForSource(Source.CurrentValue).DevicePresence);
+            UpdateDevicePresence(deviceManager);
             UpdateSourceAttribute();
             OnDiscoveredChannelsChanged();
         }
@@ -242,7 +242,15 @@ namespace NationalInstruments.InstrumentFramework
             ExchangeHardwareChannelConfiguration(lexicon, container, export);
         }
 
-        protected internal void UpdateDevicePresence(DevicePresence devicePresence)
+        /// <summary>
+        /// Takes the presence of the device that the device manager has for this channel's source.
+        /// </summary>
+        internal void UpdateDevicePresence(IDeviceManager deviceManager)
+        {
+            UpdateDevicePresence(deviceManager.GetDeviceInformationForSource(Source.CurrentValue).DevicePresence);
+        }
+
+        protected void UpdateDevicePresence(DevicePresence devicePresence)
         {
             DevicePresence = devicePresence;
         }

@@ -191,8 +191,7 @@ namespace NationalInstruments.InstrumentFramework
         {
             foreach (var channel in HardwareChannels)
             {
-                channel.UpdateDevicePresence(
-                    deviceListInformation.DeviceManager.GetDeviceInformationForSource(channel.Source.CurrentValue).DevicePresence);
+                channel.UpdateDevicePresence(deviceListInformation.DeviceManager);
             }
         }
 
