@@ -50,10 +50,12 @@ namespace Digital.Tests
         [Fact]
         public void TableRowHoldsTheTableColumnsAndAppliesOnlyValidAliases()
         {
-            var reader = Simulation.Create(new Input.InstrumentFactory(), Simulation.Devices("SimDev1"), out _);
+            var devices = Simulation.Devices("SimDev1");
+            var reader = Simulation.Create(new Input.InstrumentFactory(), devices, out var driver);
             var other = reader.AddChannels()[0];
             var line = (BaseChannel)reader.AddChannels()[0];
             var row = line.CreateTableRowViewModel(reader);
+            reader.UpdateConfiguration();
 
             var columns = row.Groups.Cast<IGroupViewModelAttribute>().SelectMany(group => group.Children).ToList();
             Assert.All(columns, attribute => Assert.True(attribute.ShowInTable));
@@ -64,6 +66,13 @@ namespace Digital.Tests
             Assert.Equal("Digital Input Line 1", line.Alias.CurrentValue);
             row.Name.Value = "Door open";
             Assert.Equal("Door open", line.Alias.CurrentValue);
+
+            reader.UpdateConfiguration();
+            driver.QueryRead("Digital Input Line 1", out var enabled, out _);
+            Assert.False(enabled);
+            ((SimulatedDevice)devices.Devices.Single()).Levels["SimDev1/port0/line1"] = true;
+            reader.Poll();
+            Assert.Equal(true, Simulation.State(reader, 1).Value);
         }
     }
 }

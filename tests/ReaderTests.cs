@@ -82,15 +82,20 @@ namespace Digital.Tests
         [Fact]
         public void ConfiguringReportsLinesOfMissingDevicesAndRefusesSourcesNotOffered()
         {
-            var devices = Simulation.Devices("SimDev1");
+            var devices = Simulation.Devices("SimDev1", "SimDev2");
             var reader = Simulation.Create(new Input.InstrumentFactory(), devices, out var driver);
             reader.AddChannels();
+            reader.AddChannels();
+            Simulation.Line(reader, 1).Source.CurrentValue = "SimDev2/port0/line0";
             devices.Remove("SimDev1");
 
             var missing = Assert.Throws<InvalidOperationException>(() => reader.UpdateConfiguration());
             Assert.Contains("Line 0", missing.Message);
+            Assert.DoesNotContain("Line 1", missing.Message);
             Assert.False(Simulation.QueryRead(driver, Simulation.Line(reader, 0), out var source));
             Assert.Null(source);
+            Assert.True(Simulation.QueryRead(driver, Simulation.Line(reader, 1), out source));
+            Assert.Equal("SimDev2/port0/line0", source);
 
             var present = Simulation.Create(new Input.InstrumentFactory(), Simulation.Devices("SimDev1"), out _);
             present.AddChannels();

@@ -58,7 +58,7 @@ namespace Digital.Tests
             Assert.Equal("SimDev2/port0/line4", source);
             Assert.Equal(new[] { "SimDev2" }, writer.DeviceList.DeviceNames);
 
-            line.Source.CurrentValue = "SimDev3/port0/line0";
+            line.Source.CurrentValue = "SimDev2/port0/line8";
             Assert.Throws<AttributeValidationException>(() => writer.UpdateConfiguration());
         }
     }

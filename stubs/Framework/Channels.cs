@@ -277,13 +277,14 @@ namespace NationalInstruments.InstrumentFramework
 
         /// <summary>
         /// Refreshes the values that the source offers; a source that is not among them, while there are any,
-        /// is switched to the first when allowed, else refused.
+        /// is switched to the first when allowed, else refused. The source of a channel whose device is not
+        /// present is kept, as <see cref="InstrumentMementoUtility.ThrowIfAnyChannelsAreMissing"/> reports it.
         /// </summary>
         protected void UpdateSourceAttribute(bool allowAutomaticSourceSwitch, SourceSearchNotificationHandler handler)
         {
             UpdateSourceAttribute();
             var supportedSources = Source.SupportedEnumValueInformationPairs.Select(pair => pair.Key).ToList();
-            if (supportedSources.Count == 0 || supportedSources.Contains(Source.CurrentValue))
+            if (DevicePresence == DevicePresence.NotPresent || supportedSources.Count == 0 || supportedSources.Contains(Source.CurrentValue))
             {
                 return;
             }

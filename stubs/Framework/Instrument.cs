@@ -267,6 +267,7 @@ namespace NationalInstruments.InstrumentFramework
         private readonly List<IChannel> removedChannels = new List<IChannel>();
         private readonly object pollLock = new object();
         private readonly ICompositionHost compositionHost;
+        private Dictionary<IChannel, string> configuredAliases = new Dictionary<IChannel, string>();
         private IInstrumentViewModel viewModel;
         private Timer pollTimer;
 
@@ -383,7 +384,9 @@ namespace NationalInstruments.InstrumentFramework
 
         public void UpdateConfiguration()
         {
-            var updateInformation = new UpdateInformation(removedChannels.ToList(), UpdateBehavior.OverwriteFromModelToHardware);
+            // The driver knows a line by its alias, so a line renamed since the last configuration is gone under its old one.
+            var renamedChannels = Memento.Channels.Where(channel => configuredAliases.TryGetValue(channel, out var alias) && alias != channel.Alias.CurrentValue);
+            var updateInformation = new UpdateInformation(removedChannels.Concat(renamedChannels).ToList(), UpdateBehavior.OverwriteFromModelToHardware);
             if (Operations.ShouldClearConfiguration(updateInformation))
             {
                 DriverOperations.ClearConfiguration();
@@ -391,6 +394,7 @@ namespace NationalInstruments.InstrumentFramework
 
             Operations.UpdateConfiguration(Memento, updateInformation);
             removedChannels.Clear();
+            configuredAliases = Memento.Channels.ToDictionary(channel => channel, channel => channel.Alias.CurrentValue);
             OnNotifyUpdateConfiguration();
             Operations.Validated = true;
         }
