@@ -438,7 +438,7 @@ namespace NationalInstruments.InstrumentFramework.Digital.Internal
             var viewModelAttributes = new List<IViewModelAttribute>();
 
             var defaultGroup = ViewModelAttributeFactory.CreateGroupViewModelAttribute(
-                ConfigurationGroupLabel,
+                InstrumentFramework.Resources.Strings.Default,
                 true,
                 false,
                 null,
