@@ -1,4 +1,3 @@
-using NationalInstruments.Composition;
 using NationalInstruments.InstrumentFramework.Converters;
 using NationalInstruments.InstrumentFramework.Document;
 using NationalInstruments.InstrumentFramework.Resources;
@@ -62,30 +61,6 @@ namespace NationalInstruments.InstrumentFramework.Digital.Input.Internal
                     ((Digital.Internal.Channel)channels.First(c => c.Alias.CurrentValue == name)).UpdateState(state);
                 }
             }
-        }
-    }
-
-    /// <summary>
-    /// View model of the digital input sample.
-    /// </summary>
-    internal sealed class InstrumentViewModel : Digital.Internal.InstrumentViewModel
-    {
-        /// <summary>
-        /// Initializes a new instance of the <see cref="InstrumentViewModel"/>.
-        /// </summary>
-        /// <param name="instrument">The sample instrument.</param>
-        /// <param name="host">The composition host.</param>
-        public InstrumentViewModel(IInstrument instrument, ICompositionHost host)
-            : base(instrument, host)
-        {
-        }
-
-        /// <inheritdoc/>
-        public override bool SupportsCapture
-        {
-            // Input lines always report a state worth capturing, so capture is allowed whenever
-            // this view model is used.
-            get { return true; }
         }
     }
 }
