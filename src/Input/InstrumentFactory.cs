@@ -11,7 +11,7 @@ namespace NationalInstruments.InstrumentFramework.Digital.Input
     /// <summary>
     /// Provides an instance of the Digital Reader session.
     /// </summary>
-    [ExportInstrumentFactory("NationalInstruments.InstrumentFramework.DigitalInput")]
+    [ExportInstrumentFactory(UnlocalizedInstrumentName)]
     public sealed class InstrumentFactory : IInstrumentFactory
     {
         /// <summary>

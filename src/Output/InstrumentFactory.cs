@@ -11,7 +11,7 @@ namespace NationalInstruments.InstrumentFramework.Digital.Output
     /// <summary>
     /// Provides an instance of the Digital Writer session.
     /// </summary>
-    [ExportInstrumentFactory("NationalInstruments.InstrumentFramework.DigitalOutput")]
+    [ExportInstrumentFactory(UnlocalizedInstrumentName)]
     public sealed class InstrumentFactory : IInstrumentFactory
     {
         /// <summary>

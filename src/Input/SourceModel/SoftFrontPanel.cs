@@ -13,7 +13,7 @@ namespace NationalInstruments.InstrumentFramework.Digital.Input.SourceModel
         /// <summary>
         /// The identifier must match the reader factory's export name.
         /// </summary>
-        public SoftFrontPanel() : base("NationalInstruments.InstrumentFramework.DigitalInput")
+        public SoftFrontPanel() : base(InstrumentFactory.UnlocalizedInstrumentName)
         {
         }
     }

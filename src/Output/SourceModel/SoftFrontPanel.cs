@@ -14,7 +14,7 @@ namespace NationalInstruments.InstrumentFramework.Digital.Output.SourceModel
         /// The identifier must match the writer factory's export name for the panel to pair with
         /// this instrument.
         /// </summary>
-        public SoftFrontPanel() : base("NationalInstruments.InstrumentFramework.DigitalOutput")
+        public SoftFrontPanel() : base(InstrumentFactory.UnlocalizedInstrumentName)
         {
         }
     }
