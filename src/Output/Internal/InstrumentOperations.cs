@@ -38,7 +38,7 @@ namespace NationalInstruments.InstrumentFramework.Digital.Output.Internal
                 {
                     // The two arrays are parallel. Entry i in the aliases matches entry i in the
                     // states, for example aliases {a, b} with states {true, false}.
-                    aliases[i] = ((BaseChannel)enabledChannels[i]).Alias.CurrentValue;
+                    aliases[i] = enabledChannels[i].Alias.CurrentValue;
                     states[i] = enabledChannels[i].State.CurrentValue;
                 }
             }

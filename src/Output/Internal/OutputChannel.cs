@@ -136,12 +136,10 @@ namespace NationalInstruments.InstrumentFramework.Digital.Output.Internal
         {
             // Writer channels get an editable toggle, while reader channels get a read-only
             // indicator.
-            var stateViewModelAttribute = State.CreateBooleanViewModelAttribute(instrument,
+            return State.CreateBooleanViewModelAttribute(instrument,
                 parent,
                 Resources.Strings.State,
                 BooleanControlType.ToggleButton);
-
-            return stateViewModelAttribute;
         }
 
         /// <inherit />
@@ -162,14 +160,12 @@ namespace NationalInstruments.InstrumentFramework.Digital.Output.Internal
             IGroupViewModelAttribute parent)
         {
             // Create the state configuration attribute at the default location for write mode
-            var stateViewModelAttribute = State.CreateEnumViewModelAttribute(instrument,
+            // This method is an iterator, so the attribute is created only when the caller
+            // enumerates the result.
+            yield return State.CreateEnumViewModelAttribute(instrument,
                 parent,
                 Resources.Strings.State,
                 EnumControlType.YesNoRadioButtonGroup);
-
-            // This method is an iterator, so the attribute is created only when the caller
-            // enumerates the result.
-            yield return stateViewModelAttribute;
         }
     }
 }
